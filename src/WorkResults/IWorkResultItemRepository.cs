@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Volo.Abp.Domain.Repositories;
 using System.Threading.Tasks;
 using Jalrinix.SopWork.WorkResults.Models;
-using Jalrinix.SopWork.WorkTasks.Models;
-using Jalrinix.SopWork.Works.Models;
 
 namespace Jalrinix.SopWork.WorkResults
 {

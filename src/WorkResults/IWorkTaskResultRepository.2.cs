@@ -11,7 +11,7 @@ namespace Jalrinix.SopWork.WorkResults
     /// Repository for WorkTaskResult keyed by Guid, adding filtered listing and counting on top of
     /// the standard ABP operations.
     /// </summary>
-    public interface IWorkTaskResultRepository : IRepository<WorkTaskResult, Guid>
+    public partial interface IWorkTaskResultRepository : IRepository<WorkTaskResult, Guid>
     {
         /// <summary>
         /// Audit view of task results, filtered by organization units and users rather than single

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Volo.Abp.Domain.Repositories;
 using System.Threading.Tasks;
 using System.Threading;
-using Jalrinix.SopWork.Works.Models;
 
 namespace Jalrinix.SopWork.WorkResults
 {

@@ -1,0 +1,9 @@
+using System;
+using Volo.Abp.Domain.Repositories;
+
+namespace Jalrinix.SopWork.DataLists
+{
+    public interface IDataListRepository : IRepository<DataList, Guid>
+    {
+    }
+}

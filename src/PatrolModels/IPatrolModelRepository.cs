@@ -1,0 +1,9 @@
+using System;
+using Volo.Abp.Domain.Repositories;
+
+namespace Jalrinix.SopWork.PatrolModels
+{
+    public interface IPatrolModelRepository : IRepository<PatrolModel, Guid>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Volo.Abp.Modularity;
+
+namespace Jalrinix.SopWork
+{
+    public class SopWorkDomainSharedModule : AbpModule
+    {
+    }
+}

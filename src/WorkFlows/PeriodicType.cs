@@ -1,0 +1,10 @@
+namespace Jalrinix.SopWork.WorkFlows
+{
+    /// <summary>
+    /// Period of a workflow reminder.
+    /// </summary>
+    public enum PeriodicType
+    {
+
+    }
+}

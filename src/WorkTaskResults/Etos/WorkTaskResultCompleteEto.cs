@@ -1,0 +1,11 @@
+using System;
+
+namespace Jalrinix.SopWork.WorkTaskResults.Etos
+{
+    public class WorkTaskResultCompleteEto
+    {
+        public Guid? TenantId { get; set; }
+
+        public Guid WorkTaskResultId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Jalrinix.SopWork.WorkTasks.Etos
+{
+    public class WorkTaskReStartJobEto
+    {
+        public Guid? TenantId { get; set; }
+
+        public Guid WorkTaskId { get; set; }
+
+        public string JobId { get; set; }
+    }
+}

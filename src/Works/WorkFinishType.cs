@@ -1,0 +1,10 @@
+namespace Jalrinix.SopWork.Works
+{
+    /// <summary>
+    /// How a work task result is finished.
+    /// </summary>
+    public enum WorkFinishType
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Jalrinix.SopWork.Works
+{
+    /// <summary>
+    /// Kind of a workflow reminder rule.
+    /// </summary>
+    public enum WorkFlowAlarmRuleType
+    {
+
+    }
+}
