@@ -70,6 +70,11 @@ namespace Jalrinix.SopWork.EntityFrameworkCore
                 var prefix = entityType.ClrType == typeof(BaseData) ? SopWorkDbProperties.DbTableBase : SopWorkDbProperties.DbTablePrefix;
                 entity.ToTable(prefix + entityType.GetTableName(), SopWorkDbProperties.DbSchema);
                 entity.ConfigureByConvention();
+                // The nullable annotations mark every plain string as required; the columns stay optional.
+                foreach (var property in entityType.GetProperties().Where(x => x.ClrType == typeof(string) && !x.IsKey()))
+                {
+                    entity.Property(property.Name).IsRequired(false);
+                }
             }
         }
     }

@@ -51,7 +51,7 @@ public sealed class SopWorkApp : IDisposable
     /// </summary>
     public T Fresh<T>() where T : notnull => _application.ServiceProvider.CreateScope().ServiceProvider.GetRequiredService<T>();
 
-    public static readonly Guid UserA = Guid.NewGuid(), UserB = Guid.NewGuid();
+    public static readonly Guid UserA = Guid.NewGuid(), UserB = Guid.NewGuid(), Asset = Guid.NewGuid();
 
     /// <summary>
     /// Two points (one listed twice), three works (one item not executed, one work with extra
@@ -72,7 +72,7 @@ public sealed class SopWorkApp : IDisposable
             new() { Id = Guid.NewGuid(), WorkName = "w2", WorkFlowPointId = p2, Items = new() { Item("i3", true) } },
             new() { Id = Guid.NewGuid(), WorkName = "w3", Items = new() },
         };
-        flow.Works[1].ExtraProperties["assetId"] = "asset-1";
+        flow.Works[1].ExtraProperties["assetId"] = Asset.ToString();
         flow.SetProperty("PhotoFrequency", "0.5");
         return flow;
     }
