@@ -34,10 +34,10 @@ namespace Jalrinix.SopWork.EntityFrameworkCore.Repositories
             bool includeDetails = true, string sorting = null, int skipCount = 0, int maxResultCount = int.MaxValue,
             CancellationToken cancellationToken = default)
         {
-            return await GetFilteredListAsync(filter, businessType, workFlowId: workFlowId, orgIds: organizationUnitIds, userIds: userIds,
-                planBeginTime: planBeginTime, planEndTime: planEndTime, beginTime: beginTime, endTime: endTime,
-                isAbnormal: isAbnormal, isMissing: isMissing, isDeferred: isDeferred, includeDetails: includeDetails,
-                sorting: sorting, skipCount: skipCount, maxResultCount: maxResultCount, cancellationToken: cancellationToken);
+            var query = Filter(includeDetails ? await WithDetailsAsync() : await GetQueryableAsync(), filter, businessType, null, null,
+                workFlowId, null, null, null, planBeginTime, planEndTime, beginTime, endTime, null, null, null, organizationUnitIds, null,
+                null, null, null, isAbnormal, isMissing, isDeferred, userIds);
+            return await SortAndPage(query, sorting, skipCount, maxResultCount).ToListAsync(cancellationToken);
         }
 
         public Task<int> GetCountForAuditListAsync(string filter = null, string businessType = null, Guid? workFlowId = null,
@@ -59,7 +59,7 @@ namespace Jalrinix.SopWork.EntityFrameworkCore.Repositories
                 isAbnormal, isMissing, isDeferred, userIds, status).CountAsync(cancellationToken);
         }
 
-        public Task<List<WorkTaskResult>> GetListAsync(string filter = null, string businessType = null, string taskResultName = null,
+        public async Task<List<WorkTaskResult>> GetListAsync(string filter = null, string businessType = null, string taskResultName = null,
             Guid? objectInstanceId = null, Guid? workFlowId = null, Guid? workTaskId = null, Guid? workInstanceIdentity = null,
             WorkFinishType? finishType = null, DateTime? planBeginTime = null, DateTime? planEndTime = null, DateTime? beginTime = null,
             DateTime? endTime = null, DateTime? downBeginTime = null, DateTime? downEndTime = null, List<WorkResultStatus> statuses = null,
@@ -67,9 +67,11 @@ namespace Jalrinix.SopWork.EntityFrameworkCore.Repositories
             bool? isAbnormal = null, bool? isMissing = null, bool? isDeferred = null, bool? includeDetails = true, string sorting = null,
             int skipCount = 0, int maxResultCount = int.MaxValue)
         {
-            return GetFilteredListAsync(filter, businessType, taskResultName, objectInstanceId, workFlowId, workTaskId, workInstanceIdentity,
-                finishType, planBeginTime, planEndTime, beginTime, endTime, downBeginTime, downEndTime, statuses, orgIds, ids,
-                executorId, canExecutorId, creatorId, isAbnormal, isMissing, isDeferred, includeDetails, sorting, skipCount, maxResultCount, null);
+            var query = Filter(includeDetails == true ? await WithDetailsAsync() : await GetQueryableAsync(), filter, businessType,
+                taskResultName, objectInstanceId, workFlowId, workTaskId, workInstanceIdentity, finishType, planBeginTime, planEndTime,
+                beginTime, endTime, downBeginTime, downEndTime, statuses, orgIds, ids, executorId, canExecutorId, creatorId,
+                isAbnormal, isMissing, isDeferred);
+            return await SortAndPage(query, sorting, skipCount, maxResultCount).ToListAsync();
         }
 
         public async Task<int> GetCountAsync(string filter = null, string businessType = null, string taskResultName = null,
@@ -84,20 +86,9 @@ namespace Jalrinix.SopWork.EntityFrameworkCore.Repositories
                 orgIds, ids, executorId, canExecutorId, creatorId, isAbnormal, isMissing, isDeferred).CountAsync();
         }
 
-        private async Task<List<WorkTaskResult>> GetFilteredListAsync(string filter, string businessType, string taskResultName = null,
-            Guid? objectInstanceId = null, Guid? workFlowId = null, Guid? workTaskId = null, Guid? workInstanceIdentity = null,
-            WorkFinishType? finishType = null, DateTime? planBeginTime = null, DateTime? planEndTime = null, DateTime? beginTime = null,
-            DateTime? endTime = null, DateTime? downBeginTime = null, DateTime? downEndTime = null, List<WorkResultStatus> statuses = null,
-            List<Guid> orgIds = null, List<Guid> ids = null, Guid? executorId = null, Guid? canExecutorId = null, Guid? creatorId = null,
-            bool? isAbnormal = null, bool? isMissing = null, bool? isDeferred = null, bool? includeDetails = true, string sorting = null,
-            int skipCount = 0, int maxResultCount = int.MaxValue, List<Guid> userIds = null, CancellationToken cancellationToken = default)
+        private static IQueryable<WorkTaskResult> SortAndPage(IQueryable<WorkTaskResult> query, string sorting, int skipCount, int maxResultCount)
         {
-            var query = Filter(includeDetails == true ? await WithDetailsAsync() : await GetQueryableAsync(), filter, businessType,
-                taskResultName, objectInstanceId, workFlowId, workTaskId, workInstanceIdentity, finishType, planBeginTime, planEndTime,
-                beginTime, endTime, downBeginTime, downEndTime, statuses, orgIds, ids, executorId, canExecutorId, creatorId,
-                isAbnormal, isMissing, isDeferred, userIds);
-            return await query.OrderBy(sorting.IsNullOrWhiteSpace() ? nameof(WorkTaskResult.CreationTime) + " desc" : sorting)
-                .PageBy(skipCount, maxResultCount).ToListAsync(cancellationToken);
+            return query.OrderBy(sorting.IsNullOrWhiteSpace() ? nameof(WorkTaskResult.CreationTime) + " desc" : sorting).PageBy(skipCount, maxResultCount);
         }
 
         private static IQueryable<WorkTaskResult> Filter(IQueryable<WorkTaskResult> query, string filter, string businessType,
