@@ -6,16 +6,12 @@ namespace Volo.Abp.Json
 {
     public interface IJsonSerializer
     {
-        string Serialize(object obj);
-
         T Deserialize<T>(string jsonString);
     }
 
     public class SystemTextJsonSerializer : IJsonSerializer, ITransientDependency
     {
         private static readonly JsonSerializerOptions Options = new JsonSerializerOptions(JsonSerializerDefaults.Web);
-
-        public string Serialize(object obj) => JsonSerializer.Serialize(obj, Options);
 
         public T Deserialize<T>(string jsonString) => JsonSerializer.Deserialize<T>(jsonString, Options);
     }

@@ -27,12 +27,12 @@ namespace Volo.Abp.Uow
 
     public interface IUnitOfWorkManager
     {
-        IUnitOfWork Begin(bool requiresNew = false, bool isTransactional = false);
+        IUnitOfWork Begin(bool requiresNew = false);
     }
 
     public class UnitOfWorkManager : IUnitOfWorkManager, ISingletonDependency
     {
-        public IUnitOfWork Begin(bool requiresNew = false, bool isTransactional = false)
+        public IUnitOfWork Begin(bool requiresNew = false)
         {
             return new UnitOfWork();
         }

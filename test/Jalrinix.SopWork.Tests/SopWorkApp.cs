@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
 using Jalrinix.SopWork.EntityFrameworkCore;
 using Jalrinix.SopWork.WorkFlows;
@@ -12,7 +13,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp;
 using Volo.Abp.Data;
-using Volo.Abp.Json;
 
 namespace Jalrinix.SopWork.Tests;
 
@@ -80,7 +80,7 @@ public sealed class SopWorkApp : IDisposable
     public async Task<WorkTask> SeedTaskAsync(WorkFlowModel flow, Action<WorkTask>? configure = null)
     {
         await Get<IWorkFlowSnapshotManager>().CreateAsync(new WorkFlowSnapshot(Guid.NewGuid(), null, flow.Id, flow.FlowName, null, null, null,
-            flow.CurrentVersion, Get<IJsonSerializer>().Serialize(flow), DateTime.Now, null));
+            flow.CurrentVersion, JsonSerializer.Serialize(flow), DateTime.Now, null));
         var task = new WorkTask(Guid.NewGuid(), null, "task", null, flow.Id, flow.FlowName, flow.CurrentVersion, $"{UserA},{UserB}",
             Guid.NewGuid(), DateTime.Today, DateTime.Today.AddDays(30), null, null, WorkTaskStatus.Pending, "remark")
         {
