@@ -57,7 +57,7 @@ namespace Jalrinix.SopWork.EntityFrameworkCore.Repositories
         private async Task<IQueryable<WorkResultModel>> GetModelsAsync(Guid? objectInstanceId, DateTime? planBeginTime, DateTime? planEndTime)
         {
             var dbContext = await GetDbContextAsync();
-            return from work in dbContext.WorkResults.Include(x => x.Items)
+            return from work in await WithDetailsAsync()
                    join result in dbContext.WorkTaskResults on work.WorkTaskResultId equals result.Id
                    where (objectInstanceId == null || work.ObjectInstanceId == objectInstanceId)
                          && (planBeginTime == null || result.PlanBeginTime >= planBeginTime)
