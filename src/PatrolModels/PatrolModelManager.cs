@@ -22,17 +22,19 @@ namespace Jalrinix.SopWork.PatrolModels
         }
 
         /// <summary>
-        /// Builds a daily sequential code from the prefix, the local date and a count of codes that
-        /// already start with it. For example, with two codes for a day already saved, the result
-        /// is "MODE-240315-003". Two calls at the same moment can get the same number, and once a
-        /// day passes 999 codes the suffix grows past three digits.
+        /// Builds a daily sequential code from the prefix, the local date and the highest number of
+        /// the codes that already start with it. For example, with "MODE-240315-002" the highest
+        /// code for a day, the result is "MODE-240315-003". Two calls at the same moment can get
+        /// the same number, and once a day passes 999 codes the suffix grows past three digits.
         /// </summary>
         public async Task<string> GetMaxCode(string title = "MODE")
         {
             var code = $"{title}-{DateTime.Now:yyMMdd}";
-            // Counts every model code that starts with the prefix, across all models the
-            // repository can see.
-            var num = await _patrolModelRepository.CountAsync(s => s.ModelCode.StartsWith(code)).ConfigureAwait(false);
+            // The highest number among the model codes that start with the prefix, across all models
+            // the repository can see; the longest code holds it once the suffix grows.
+            var queryable = (await _patrolModelRepository.GetQueryableAsync().ConfigureAwait(false)).Where(s => s.ModelCode.StartsWith(code + "-"));
+            var last = await AsyncExecuter.FirstOrDefaultAsync(queryable.OrderByDescending(s => s.ModelCode.Length).ThenByDescending(s => s.ModelCode).Select(s => s.ModelCode)).ConfigureAwait(false);
+            int.TryParse(last?.Substring(code.Length + 1), out var num);
             return code + "-" + (num + 1).ToString().PadLeft(3, '0');
         }
 

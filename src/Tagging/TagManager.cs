@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Volo.Abp.Data;
+using Volo.Abp.Domain.Entities;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.Uow;
 
@@ -45,13 +46,17 @@ namespace Jalrinix.SopWork.Tagging
         }
 
         /// <summary>
-        /// Throws a null reference if no tag has this id.
+        /// Throws an EntityNotFoundException if no tag has this id.
         /// </summary>
         public async Task<Tag> UpdateAsync(Guid id, string name, string description, string concurrencyStamp = null)
         {
             // Name and description are written without the constructor's length checks.
             var queryable = (await _tagRepository.GetQueryableAsync()).Where(x => x.Id == id);
             var tag = await AsyncExecuter.FirstOrDefaultAsync(queryable);
+            if (tag == null)
+            {
+                throw new EntityNotFoundException(typeof(Tag), id);
+            }
             tag.Name = name;
             tag.Description = description;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Jalrinix.SopWork.WorkResults.Extensions;
@@ -12,6 +13,7 @@ using Volo.Abp.Data;
 using Volo.Abp.Domain.Entities;
 using Volo.Abp.Domain.Entities.Auditing;
 using Volo.Abp.Domain.Repositories;
+using Volo.Abp.Threading;
 
 namespace Jalrinix.SopWork.WorkResults
 {
@@ -21,6 +23,8 @@ namespace Jalrinix.SopWork.WorkResults
     /// </summary>
     public class WorkTaskResultManager : Volo.Abp.Domain.Services.DomainService, IWorkTaskResultManager
     {
+        private static readonly SemaphoreSlim WorkCodeLock = new SemaphoreSlim(1, 1);
+
         protected Volo.Abp.Caching.IDistributedCache<WorkTaskResultStatForListModelsCacheItem> WorkTaskResultStatForListModelsCache { get; set; }
 
         private readonly IWorkTaskRepository _workTaskRepository;
@@ -179,7 +183,7 @@ namespace Jalrinix.SopWork.WorkResults
                     UnlockKey = work.UnlockKey,
                     UnlockTime = work.UnlockTime,
 
-                    ExecutorId = workTaskResult.TaskType != WorkTaskType.Normal ? null : execUserIds?.FirstOrDefault(),
+                    ExecutorId = workTaskResult.TaskType != WorkTaskType.Normal ? null : newWorkTaskResult.GetExecUserIds().Cast<Guid?>().FirstOrDefault(),
                     ExecutorName = null,
                     StartTime = work.StartTime,
                     FinishTime = work.FinishTime,
@@ -279,7 +283,8 @@ namespace Jalrinix.SopWork.WorkResults
         public async Task<WorkTaskResult> CreateByWorkTaskAsync(WorkTask workTask, DateTime planBeginTime, DateTime planEndTime)
         {
             // Runs in its own unit of work so the insert and the one-time task completion commit
-            // independently of the caller.
+            // independently of the caller; one at a time, so each reads the work codes saved before.
+            using (await WorkCodeLock.LockAsync())
             using (var uow = _unitOfWorkManager.Begin(requiresNew: true))
             {
                 // Duplicate guard: a task with an identical plan window yields null instead of a
@@ -352,15 +357,15 @@ namespace Jalrinix.SopWork.WorkResults
                     }
                 }
 
-                // Base count is read once; each work then takes base plus its 1-based position in
+                // Base number is read once; each work then takes base plus its 1-based position in
                 // the list.
                 var (head, max) = await GetWorkMaxCode(workFlowDto.BusinessType);
 
                 foreach (var work in workFlowDto.Works)
                 {
-                    // E.g. head "PM05-2024" with 12 existing codes gives PM05-2024-000013 for the
-                    // first work, 000014 for the second. IndexOf uses equality, so equal works
-                    // would share a position.
+                    // E.g. head "PM05-2024" with PM05-2024-000012 the highest code gives
+                    // PM05-2024-000013 for the first work, 000014 for the second. IndexOf uses
+                    // equality, so equal works would share a position.
                     var nowMax = head + "-" + (max + workFlowDto.Works.IndexOf(work) + 1).ToString().PadLeft(6, '0');
 
                     var begin = new WorkResult(_guidGenerator.Create())
@@ -454,8 +459,8 @@ namespace Jalrinix.SopWork.WorkResults
 
 
         /// <summary>
-        /// Returns the yearly prefix and the count of existing work codes under it; the count, not
-        /// a highest number, is the base for new codes.
+        /// Returns the yearly prefix and the highest number of the existing work codes under it, the
+        /// base for new codes.
         /// </summary>
         private async Task<(string code, int maxIndex)> GetWorkMaxCode(string businessType)
         {
@@ -467,7 +472,9 @@ namespace Jalrinix.SopWork.WorkResults
             // Year comes from local server time, so numbering restarts at 1 each new local year.
             var code = $"{prefix}-{DateTime.Now:yyyy}";
 
-            var max = await _workResultRepository.CountAsync(s => s.WorkCode.StartsWith(code));
+            var queryable = (await _workResultRepository.GetQueryableAsync()).Where(s => s.WorkCode.StartsWith(code + "-"));
+            var last = await AsyncExecuter.FirstOrDefaultAsync(queryable.OrderByDescending(s => s.WorkCode.Length).ThenByDescending(s => s.WorkCode).Select(s => s.WorkCode));
+            int.TryParse(last?.Substring(code.Length + 1), out var max);
 
             return (code, max);
         }

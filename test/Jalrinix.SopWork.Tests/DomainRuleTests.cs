@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using Jalrinix.SopWork.DataLists;
 using Jalrinix.SopWork.PatrolModels;
 using Jalrinix.SopWork.WorkFlows;
@@ -308,6 +310,7 @@ public class DomainRuleTests
     [InlineData(null, 7, 0)]
     [InlineData("0.3", 7, 2)]
     [InlineData("1", 3, 3)]
+    [InlineData("2", 3, 3)]
     public void SetIsNeedTakePhoto_marks_floor_of_works_times_frequency(string? frequency, int works, int marked)
     {
         var flow = new WorkFlowModel();
@@ -316,7 +319,16 @@ public class DomainRuleTests
             flow.SetProperty("PhotoFrequency", frequency);
         }
         var result = Result(WorkResultStatus.WaitHandle, Enumerable.Range(0, works).Select(_ => Work(false)).ToArray());
-        result.SetIsNeedTakePhoto(flow);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.True(Task.Run(() => result.SetIsNeedTakePhoto(flow)).Wait(TimeSpan.FromSeconds(10)));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal(marked, result.Works.Count(x => x.IsNeedTakePhoto == true));
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Jalrinix.SopWork.DataLists;
+using Jalrinix.SopWork.EntityFrameworkCore;
 using Jalrinix.SopWork.PatrolModels;
 using Jalrinix.SopWork.Settings;
 using Jalrinix.SopWork.Tagging;
@@ -77,6 +78,9 @@ public class ManagerTests : IDisposable
         await models.InsertAsync(Model("OTHER-001", 1), true);
         Assert.Equal(prefix + "-003", await manager.GetMaxCode());
         Assert.Equal(4, await manager.GetMaxSort());
+
+        await _app.Get<SopWorkDbContext>().PatrolModels.Where(x => x.ModelCode == prefix + "-001").ExecuteDeleteAsync();
+        Assert.Equal(prefix + "-003", await manager.GetMaxCode());
     }
 
     [Fact]

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Jalrinix.SopWork.EntityFrameworkCore;
 using Jalrinix.SopWork.WorkResults;
 using Jalrinix.SopWork.Works;
 using Jalrinix.SopWork.WorkTasks;
+using Microsoft.EntityFrameworkCore;
 using Volo.Abp;
 using Volo.Abp.Data;
 using Xunit;
@@ -81,6 +83,13 @@ public class WorkResultManagerTests : IDisposable
         var next = await manager.CreateByWorkTaskAsync(task, _begin.AddHours(4), _begin.AddHours(8));
         Assert.Equal(code + "000004", next.Works.Min(x => x.WorkCode));
         Assert.Equal(WorkTaskStatus.Pending, (await _app.Fresh<IWorkTaskRepository>().GetAsync(task.Id)).Status);
+
+        await _app.Get<SopWorkDbContext>().WorkTaskResults.Where(x => x.Id == result.Id).ExecuteDeleteAsync();
+        var afterDelete = await manager.CreateByWorkTaskAsync(task, _begin.AddHours(8), _begin.AddHours(12));
+        Assert.Equal(code + "000007", afterDelete.Works.Min(x => x.WorkCode));
+        var together = await Task.WhenAll(Enumerable.Range(12, 8).Select(hour => Task.Run(() =>
+            _app.Fresh<IWorkTaskResultManager>().CreateByWorkTaskAsync(task, _begin.AddHours(hour), _begin.AddHours(hour + 1)))));
+        Assert.Equal(24, together.SelectMany(x => x.Works).Select(x => x.WorkCode).Distinct().Count());
     }
 
     [Fact]
@@ -114,6 +123,8 @@ public class WorkResultManagerTests : IDisposable
         Assert.Equal(2, copy.Points.Count);
         Assert.Equal((old.PlanBeginTime, old.ExecUserId), (copy.PlanBeginTime, copy.ExecUserId));
         Assert.Equal(2, copy.Executors.Count);
+        Assert.All(copy.Works, x => Assert.Equal(SopWorkApp.UserA, x.ExecutorId));
+        Assert.All((await manager.ReDoAsync(first.Id, new List<Guid>())).Works, x => Assert.Equal(SopWorkApp.UserA, x.ExecutorId));
 
         var other = Guid.NewGuid();
         var byOther = await manager.ReDoAsync(first.Id, new List<Guid> { other }, remark: "again");
