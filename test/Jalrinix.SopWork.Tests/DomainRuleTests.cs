@@ -311,7 +311,7 @@ public class DomainRuleTests
     [InlineData("0.3", 7, 2)]
     [InlineData("1", 3, 3)]
     [InlineData("2", 3, 3)]
-    public void SetIsNeedTakePhoto_marks_floor_of_works_times_frequency(string? frequency, int works, int marked)
+    public async Task SetIsNeedTakePhoto_marks_floor_of_works_times_frequency(string? frequency, int works, int marked)
     {
         var flow = new WorkFlowModel();
         if (frequency != null)
@@ -319,16 +319,9 @@ public class DomainRuleTests
             flow.SetProperty("PhotoFrequency", frequency);
         }
         var result = Result(WorkResultStatus.WaitHandle, Enumerable.Range(0, works).Select(_ => Work(false)).ToArray());
-        var culture = CultureInfo.CurrentCulture;
+        // The async method's culture goes back to the caller's when it returns.
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
-        {
-            Assert.True(Task.Run(() => result.SetIsNeedTakePhoto(flow)).Wait(TimeSpan.FromSeconds(10)));
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
+        await Task.Run(() => result.SetIsNeedTakePhoto(flow)).WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal(marked, result.Works.Count(x => x.IsNeedTakePhoto == true));
     }
 }
