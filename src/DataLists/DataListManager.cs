@@ -30,11 +30,11 @@ namespace Jalrinix.SopWork.DataLists
         public async Task UseAsync(Guid id)
         {
             // Loads the list without its items, because only the counter changes.
-            var i = await _dataListRepository.FindAsync(id, false);
-            if (i != null)
+            var dataList = await _dataListRepository.FindAsync(id, false);
+            if (dataList != null)
             {
-                i.IncreaseUsageCount(1);
-                await _dataListRepository.UpdateAsync(i, true);
+                dataList.IncreaseUsageCount(1);
+                await _dataListRepository.UpdateAsync(dataList, true);
             }
         }
     }

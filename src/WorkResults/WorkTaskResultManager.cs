@@ -140,7 +140,7 @@ namespace Jalrinix.SopWork.WorkResults
             {
                 // Points are copied with fresh ids and re-parented to the new result; nothing is
                 // deduplicated here.
-                var x = new WorkPoint(GuidGenerator.Create())
+                var newPoint = new WorkPoint(GuidGenerator.Create())
                 {
                     TenantId = point.TenantId,
                     WorkFlowId = point.WorkFlowId,
@@ -153,14 +153,14 @@ namespace Jalrinix.SopWork.WorkResults
                     SortNum = point.SortNum,
                     Remark = point.Remark,
                 };
-                newWorkTaskResult.Points.Add(x);
+                newWorkTaskResult.Points.Add(newPoint);
             }
 
             foreach (var work in workTaskResult.Works)
             {
                 // Work items keep their original WorkCode, so a re-run does not consume new yearly
                 // numbers.
-                var begin = new WorkResult(GuidGenerator.Create())
+                var workResult = new WorkResult(GuidGenerator.Create())
                 {
                     TenantId = work.TenantId,
                     WorkFlowId = work.WorkFlowId,
@@ -199,14 +199,14 @@ namespace Jalrinix.SopWork.WorkResults
 
                 // Result status is copied from the old work, so completed states carry over with
                 // StartTime, FinishTime and IsCompleted.
-                begin.SetResultStatus(work.ResultStatusId, work.ResultStatusValue);
+                workResult.SetResultStatus(work.ResultStatusId, work.ResultStatusValue);
 
                 foreach (var item in work.Items)
                 {
                     var addItem = new WorkResultItem(GuidGenerator.Create())
                     {
                         TenantId = item.TenantId,
-                        WorkResultId = begin.Id,
+                        WorkResultId = workResult.Id,
                         WorkId = item.WorkId,
 
                         ItemId = item.ItemId,
@@ -242,10 +242,10 @@ namespace Jalrinix.SopWork.WorkResults
 
                         ExtraProperties = item.ExtraProperties,
                     };
-                    begin.Items.Add(addItem);
+                    workResult.Items.Add(addItem);
 
                 }
-                newWorkTaskResult.Works.Add(begin);
+                newWorkTaskResult.Works.Add(workResult);
             }
 
             // One executor row per id parsed back from the new result, so it follows whichever id
@@ -366,15 +366,15 @@ namespace Jalrinix.SopWork.WorkResults
                     // E.g. head "PM05-2024" with PM05-2024-000012 the highest code gives
                     // PM05-2024-000013 for the first work, 000014 for the second. IndexOf uses
                     // equality, so equal works would share a position.
-                    var nowMax = head + "-" + (max + workFlowDto.Works.IndexOf(work) + 1).ToString().PadLeft(6, '0');
+                    var workCode = head + "-" + (max + workFlowDto.Works.IndexOf(work) + 1).ToString().PadLeft(6, '0');
 
-                    var begin = new WorkResult(_guidGenerator.Create())
+                    var workResult = new WorkResult(_guidGenerator.Create())
                     {
                         WorkFlowId = workFlowDto.Id,
                         WorkFlowPointId = work.WorkFlowPointId,
                         WorkTaskId = workTaskResult.WorkTaskId,
                         WorkId = work.Id,
-                        WorkCode = nowMax,
+                        WorkCode = workCode,
                         WorkName = work.WorkName,
                         Description = work.Description,
                         StatusGroupId = work.StatusGroupId,
@@ -400,13 +400,13 @@ namespace Jalrinix.SopWork.WorkResults
 
                     foreach (var prop in work.ExtraProperties)
                     {
-                        begin.SetProperty(prop.Key, prop.Value);
+                        workResult.SetProperty(prop.Key, prop.Value);
                     }
 
                     // Normal tasks with executors assign every work to the first executor id.
                     if (workTaskResult.TaskType == WorkTaskType.Normal && !string.IsNullOrEmpty(workTaskResult.ExecUserId))
                     {
-                        begin.ExecutorId = workTaskResult.GetExecUserIds().FirstOrDefault();
+                        workResult.ExecutorId = workTaskResult.GetExecUserIds().FirstOrDefault();
                     }
 
                     // Only items marked to execute are copied; Update fills the remaining fields
@@ -415,17 +415,17 @@ namespace Jalrinix.SopWork.WorkResults
                     {
                         var addItem = new WorkResultItem(_guidGenerator.Create())
                         {
-                            WorkResultId = begin.Id,
-                            WorkId = begin.WorkId,
+                            WorkResultId = workResult.Id,
+                            WorkId = workResult.WorkId,
                             ItemId = item.ItemId,
                             Remark = item.Remark,
                         };
 
                         addItem.Update(item);
-                        begin.Items.Add(addItem);
+                        workResult.Items.Add(addItem);
                     }
 
-                    workTaskResult.Works.Add(begin);
+                    workTaskResult.Works.Add(workResult);
                 }
 
                 foreach (var userId in workTaskResult.GetExecUserIds())
@@ -488,15 +488,12 @@ namespace Jalrinix.SopWork.WorkResults
         {
             // Cache key is the ids joined with commas in the given order, so the same set in
             // another order is cached separately.
-            var str= workTaskResultIds.ToList().JoinAsString(",");
-            var list = (await WorkTaskResultStatForListModelsCache.GetOrAddAsync(
-                        //Cache key
-                        str,
+            var cacheKey = workTaskResultIds.ToList().JoinAsString(",");
+            return (await WorkTaskResultStatForListModelsCache.GetOrAddAsync(
+                        cacheKey,
                         async () => new WorkTaskResultStatForListModelsCacheItem { Items = await _workTaskResultDapperRepository.GetStatsForListAsync(workTaskResultIds.ToList()) }
                     ))
                     .Items;
-
-            return list;
         }
     }
 }
