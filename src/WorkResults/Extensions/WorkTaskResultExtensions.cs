@@ -82,7 +82,7 @@ namespace Jalrinix.SopWork.WorkResults.Extensions
         /// 是否完成
         /// </summary>
         /// <returns></returns>
-        public static bool IsCompleted(this WorkTaskResult list)
+        public static bool IsCompleted(this WorkTaskResult result)
         {
             // Completed, CompletedWithDeviation and Signed count as done. Keep this list in step
             // with WorkTaskResultIsCompletedSpecification.
@@ -92,7 +92,7 @@ namespace Jalrinix.SopWork.WorkResults.Extensions
                 WorkResultStatus.Signed,
             };
 
-            return states.Contains(list.Status);
+            return states.Contains(result.Status);
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace Jalrinix.SopWork.WorkResults.Extensions
         /// 是否未完成
         /// </summary>
         /// <returns></returns>
-        public static bool NotCompleted(this WorkTaskResult list)
+        public static bool NotCompleted(this WorkTaskResult result)
         {
             // Only UnStart and InProcess count as not done. Any other status falls in neither
             // group.
@@ -121,7 +121,7 @@ namespace Jalrinix.SopWork.WorkResults.Extensions
                 WorkResultStatus.InProcess,
             };
 
-            return states.Contains(list.Status);
+            return states.Contains(result.Status);
         }
 
         /// <summary>
