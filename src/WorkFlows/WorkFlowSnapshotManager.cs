@@ -57,10 +57,9 @@ namespace Jalrinix.SopWork.WorkFlows
         {
             try
             {
-                var snapshot = await _blobContainer.GetAllBytesOrNullAsync(entity.Id.ToString()).ConfigureAwait(false);
+                var bytes = await _blobContainer.GetAllBytesOrNullAsync(entity.Id.ToString()).ConfigureAwait(false);
                 // A missing blob yields null bytes, which throws here and takes the logged path.
-                var oldSnapshot = Encoding.Unicode.GetString(snapshot);
-                entity.Snapshot = oldSnapshot;
+                entity.Snapshot = Encoding.Unicode.GetString(bytes);
             }
             catch (Exception ex)
             {

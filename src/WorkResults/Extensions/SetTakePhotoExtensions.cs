@@ -18,7 +18,7 @@ namespace Jalrinix.SopWork.WorkResults.Extensions
             // A missing property defaults to "0", so no work is marked. The stored value is parsed
             // with the invariant culture, whatever the current one.
             var photoFreq = float.Parse(workFlow.GetProperty<string>("PhotoFrequency", "0"), CultureInfo.InvariantCulture);
-            var number = Math.Min(result.Works.Count, (int)Math.Floor((double)(result.Works.Count * photoFreq)));
+            var number = Math.Min(result.Works.Count, (int)Math.Floor(result.Works.Count * photoFreq));
 
             Random random = new Random();
             List<int> indexList = new List<int>();

@@ -142,8 +142,7 @@ namespace Jalrinix.SopWork.WorkResults.Extensions
             List<WorkResultItem> missingItems = new List<WorkResultItem>();
             if (IsComplete(workResult) && IsRunningStatus(workResult, runningStatuss))
             {
-                List<WorkResultItem> WorkResultItems = workResult.Items.Where(x => x.ExecTime == null).ToList();
-                missingItems.AddRange(WorkResultItems);
+                missingItems.AddRange(workResult.Items.Where(x => x.ExecTime == null));
             }
 
             return missingItems;
